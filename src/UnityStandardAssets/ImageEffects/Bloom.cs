@@ -1,0 +1,48 @@
+using UnityEngine;
+
+
+namespace UnityStandardAssets.ImageEffects
+{
+		/// <summary>
+		/// Explicit values keep stored numbers unchanged if members are reordered.
+		/// </summary>
+		public enum LensflareStyle34 
+		{
+			Ghosting = 0,
+			Anamorphic = 1,
+			Combined = 2,
+		}
+
+		public enum TweakMode34
+		{
+			Basic = 0,
+			Complex = 1,
+		}
+
+		public enum HDRBloomMode
+		{
+			Auto = 0,
+			On = 1,
+			Off = 2,
+		} 	
+
+		public enum BloomScreenBlendMode 
+		{
+			Screen = 0,
+			Add = 1,
+        }
+
+        /// <summary>
+        /// Each mode keeps its fixed number regardless of declaration order.
+        /// </summary>
+        public enum AAMode
+        {
+            FXAA2 = 0,
+            FXAA3Console = 1,
+            FXAA1PresetA = 2,
+            FXAA1PresetB = 3,
+            NFAA = 4,
+            SSAA = 5,
+            DLAA = 6,
+        }
+}
