@@ -112,7 +112,7 @@ public class InteractableBase : MonoBehaviour, IInteractionMessages
             {
                 // The more-indicator shows when messages follow or AlwaysShowHasModeIndicator is
                 // set, and only if ShowHasMoreIndicator allows it.
-                messaging.TypeMessage(this, message: msg, showHasMoreIndicator: (!lastMsg || AlwaysShowHasModeIndicator) && ShowHasMoreIndicator, speaker: SpeakerName);                
+                messaging.TypeMessage(this, message: msg, hasMore: (!lastMsg || AlwaysShowHasModeIndicator) && ShowHasMoreIndicator, speaker: SpeakerName);                
             }
 
             return true;

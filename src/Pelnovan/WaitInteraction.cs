@@ -254,15 +254,15 @@ namespace Pelnovan
                 InteractionDelegate del;
                 bool? focused = null;
                 del = NoopInteraction;
-                // Pushes an environment with button and interact false and a no-op interaction;
+                // Pushes an environment with canMove and canRotate false and a no-op interaction;
                 // the matching pop runs when a flow returns to enter.
                 State.PushState(new GameEnv(
                     focused,
-                    button: false,
-                    interact: false,
-                    initial: null,
-                    interaction: del,
-                    lookAt: null,
+                    canMove: false,
+                    canRotate: false,
+                    canLook: null,
+                    onInteraction: del,
+                    cursorVisible: null,
                     gameMode: null
                     ),
                     ref flow.stack.gameObject.GetComponent<PelnovanInteractable>().oldState

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the interaction assets of Pelnovan.Behaviors.
+/// </summary>
+public interface IInteraction3
+{
+}
