@@ -315,7 +315,7 @@ namespace UnityEngine
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = f.IsPublic && !f.IsNotSerialized || f.IsDefined(typeof(SerializeField), false);
+                    bool serialized = f.IsPublic && (f.Attributes & FieldAttributes.NotSerialized) == 0 || f.IsDefined(typeof(SerializeField), false);
                     if (!serialized || f.IsInitOnly || f.GetValue(c) != null) continue;
                     if (f.FieldType == typeof(string))
                         f.SetValue(c, "");

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Pelnovan;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -22,20 +23,22 @@ static class Helpers
     }
 
     /// <summary>
-    /// Sets a serialized field, as the scene file does.
+    /// The example's day0 scene with extra objects, its first frame run.
     /// </summary>
-    public static T Set<T>(this T target, string field, object value)
+    public static void Day0(Action extra = null)
     {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
+        Scenes.Register();
+        State.ResetGame(null);
+        Load("day0", () =>
         {
-            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return target;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
+            Scenes.Day0();
+            extra?.Invoke();
+        });
+    }
+
+    public static GameObject Find(string name)
+    {
+        return GameObject.Find(name);
     }
 
     public static T Get<T>(this object target, string field)
