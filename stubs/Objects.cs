@@ -185,6 +185,10 @@ namespace UnityEngine
             return copy;
         }
 
+        /// <summary>
+        /// Copies the serialized fields, as the engine's copy through its serializer does: other
+        /// fields keep their initial values, and events lose the listeners added at run time.
+        /// </summary>
         static void CopyFields(Object from, Object to, Type stop, Dictionary<Object, Object> map)
         {
             for (var t = from.GetType(); t != null && t != stop && t != typeof(Object); t = t.BaseType)
@@ -192,18 +196,41 @@ namespace UnityEngine
                 if (t == typeof(Behaviour) || t == typeof(MonoBehaviour)) continue;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    var value = f.GetValue(from);
-                    if (value is Object o && map.TryGetValue(o, out var mapped))
+                    if (GameObject.Serialized(f))
                     {
-                        value = mapped;
+                        f.SetValue(to, Copy(f.GetValue(from), map));
                     }
-                    f.SetValue(to, value);
                 }
             }
             if (from is Behaviour b)
             {
                 ((Behaviour)to).enabledField = b.enabledField;
             }
+        }
+
+        static object Copy(object value, Dictionary<Object, Object> map)
+        {
+            if (value is Object o)
+            {
+                return map.TryGetValue(o, out var mapped) ? mapped : o;
+            }
+            if (value is Array array)
+            {
+                var copy = (Array)array.Clone();
+                for (int i = 0; i < copy.Length; i++) copy.SetValue(Copy(copy.GetValue(i), map), i);
+                return copy;
+            }
+            if (value is Events.UnityEvent || value != null && value.GetType().BaseType?.Namespace == "UnityEngine.Events")
+            {
+                return Activator.CreateInstance(value.GetType());
+            }
+            if (value is IList list && value.GetType().IsGenericType)
+            {
+                var copy = (IList)Activator.CreateInstance(value.GetType());
+                foreach (var item in list) copy.Add(Copy(item, map));
+                return copy;
+            }
+            return value;
         }
     }
 
@@ -315,8 +342,7 @@ namespace UnityEngine
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = f.IsPublic && (f.Attributes & FieldAttributes.NotSerialized) == 0 || f.IsDefined(typeof(SerializeField), false);
-                    if (!serialized || f.IsInitOnly || f.GetValue(c) != null) continue;
+                    if (!Serialized(f) || f.GetValue(c) != null) continue;
                     if (f.FieldType == typeof(string))
                         f.SetValue(c, "");
                     else if (f.FieldType.IsArray)
@@ -325,6 +351,11 @@ namespace UnityEngine
                         f.SetValue(c, Activator.CreateInstance(f.FieldType));
                 }
             }
+        }
+
+        internal static bool Serialized(FieldInfo f)
+        {
+            return !f.IsInitOnly && (f.IsPublic && (f.Attributes & FieldAttributes.NotSerialized) == 0 || f.IsDefined(typeof(SerializeField), false));
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }

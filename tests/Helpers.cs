@@ -36,19 +36,23 @@ static class Helpers
         });
     }
 
-    public static GameObject Find(string name)
+    public static void Click(string name)
     {
-        return GameObject.Find(name);
+        GameObject.Find(name).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
     }
 
-    public static T Get<T>(this object target, string field)
+    /// <summary>
+    /// Runs frames until the condition holds; wall-clock waits (Task.Delay) get time to pass.
+    /// </summary>
+    public static void Until(Func<bool> condition)
     {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
+        var deadline = DateTime.Now.AddSeconds(10);
+        while (!condition())
         {
-            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(target);
+            Assert.True(DateTime.Now < deadline, "timed out");
+            System.Threading.Thread.Sleep(2);
+            Engine.Step();
         }
-        throw new MissingFieldException(target.GetType().Name, field);
     }
 
     public static void Press(KeyCode key)
