@@ -100,7 +100,7 @@ namespace Pelnovan
 		AudioClip Play(Flow flow)
 		{
 			// Get the input AudioClip and AudioSource from the graph
-			var gameObject = flow.GetValue<AudioSource>(GameObject);
+			var gameObject = flow.GetValue<GameObject>(GameObject);
 			// With no AudioSource given, one is added to the object if it has none.
 			var audioSource = flow.GetValue<AudioSource>(AudioSource) ?? gameObject.GetOrAddComponent<AudioSource>();
 			var audioClip = flow.GetValue<AudioClip>(AudioClip);

@@ -168,9 +168,8 @@ namespace Pelnovan
 		{
 			var textInput = GameObject.Find("Text Input").GetComponent<TextInputHandler>();
 
-			// Splitting on an empty pattern yields each character of Keys, with an empty entry at
-			// each end, e.g. "12" gives "", "1", "2", "".
-			var task = textInput.GetInput(System.Text.RegularExpressions.Regex.Split(Keys,string.Empty));
+			// Each character of Keys gets its own key, e.g. "12" gives "1" and "2".
+			var task = textInput.GetInput(Keys.Select(c => c.ToString()).ToArray());
 			yield return new WaitUntil(() => task.IsCompleted);
 
 			// Exact string match; the first matching entry wins, so a repeated password only ever

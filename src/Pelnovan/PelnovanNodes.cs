@@ -172,7 +172,8 @@ namespace Pelnovan {
           var waitDuration = flow.GetValue<float>(WaitDuration);
           var startingDistance = flow.GetValue<float>(StartingDistance);
 
-          return StartZoomOut(flow, player, camera, target, zoomInDuration, zoomOutDuration, waitDuration, startingDistance);
+          yield return StartZoomOut(flow, player, camera, target, zoomInDuration, zoomOutDuration, waitDuration, startingDistance);
+          yield return exit;
       }
   }
 
