@@ -9,7 +9,7 @@ public class InitVideoForPlatform : MonoBehaviour
     private void Awake()
     {
         // Assigned in Awake so the clip is set before any Start runs.
-        targetPlayer.clip = videoForOtherPlatforms;
+        targetPlayer.clip = Application.platform == RuntimePlatform.LinuxPlayer ? videoForLinux : videoForOtherPlatforms;
     }
     void Update()
     {
