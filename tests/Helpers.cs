@@ -36,6 +36,8 @@ static class Helpers
         });
     }
 
+    public static Transform Playa { get { return GameObject.Find("playa").transform; } }
+
     public static void Click(string name)
     {
         GameObject.Find(name).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();

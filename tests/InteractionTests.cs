@@ -36,7 +36,7 @@ public class InteractionTests
         return clip;
     }
 
-    static ObjectDispenser Dispenser(GameObject go, int index, string item)
+    public static ObjectDispenser Dispenser(GameObject go, int index, string item)
     {
         var d = go.AddComponent<ObjectDispenser>();
         d.Index = index;

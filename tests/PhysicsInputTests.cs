@@ -4,18 +4,16 @@ using Xunit;
 
 public class PhysicsInputTests
 {
-    static Transform Playa { get { return GameObject.Find("playa").transform; } }
-
     static float Walk(KeyCode key, float seconds, KeyCode extra = KeyCode.None)
     {
-        var start = Playa.position;
+        var start = Helpers.Playa.position;
         Engine.SetKey(key, true);
         Engine.SetKey(extra, true);
         Engine.Run(seconds);
         Engine.SetKey(key, false);
         Engine.SetKey(extra, false);
         Engine.Run(1);
-        return Vector3.Distance(start, Playa.position);
+        return Vector3.Distance(start, Helpers.Playa.position);
     }
 
     [Fact]
@@ -24,22 +22,22 @@ public class PhysicsInputTests
         Engine.Reset();
         Helpers.Day0();
         Engine.Run(2);
-        var start = Playa.position;
+        var start = Helpers.Playa.position;
         var ramp = ScriptableObject.CreateInstance<MovementCurveData>().moveAccelCurve;
         float expected = 0;
         for (int i = 1; i <= 60; i++) expected += 16 * ramp.Evaluate(i / 60f) / 60;
 
         Engine.SetKey(KeyCode.W, true);
         Engine.Run(1);
-        Assert.InRange(Playa.position.z - start.z, expected - 0.3f, expected + 0.3f);
-        Assert.Equal(1, Playa.position.y, 3);
-        Assert.True(Playa.GetComponent<AudioSource>().isPlaying);
+        Assert.InRange(Helpers.Playa.position.z - start.z, expected - 0.3f, expected + 0.3f);
+        Assert.Equal(1, Helpers.Playa.position.y, 3);
+        Assert.True(Helpers.Playa.GetComponent<AudioSource>().isPlaying);
 
         FlatGameEnv held = null;
         State.PushState(new GameEnv(canMove: false), ref held);
-        var stopped = Playa.position;
+        var stopped = Helpers.Playa.position;
         Engine.Run(0.5f);
-        Assert.Equal(stopped, Playa.position);
+        Assert.Equal(stopped, Helpers.Playa.position);
     }
 
     [Fact]
@@ -68,13 +66,13 @@ public class PhysicsInputTests
         var thud = GameObject.Find("FallThud").GetComponent<AudioSource>();
 
         GameObject.Find("Floor").tag = "Wood";
-        Playa.position = new Vector3(0, 6, 0);
+        Helpers.Playa.position = new Vector3(0, 6, 0);
         Engine.Run(1.5f);
         Assert.Same(wood, thud.clip);
         Assert.True(thud.isPlaying);
 
         GameObject.Find("Floor").tag = "Stone";
-        Playa.position = new Vector3(0, 6, 0);
+        Helpers.Playa.position = new Vector3(0, 6, 0);
         Engine.Run(1.5f);
         Assert.Equal("thud", thud.clip.name);
     }
@@ -99,7 +97,7 @@ public class PhysicsInputTests
         Engine.mouseDelta = new Vector2(900, 9000);
         Engine.Step();
         Assert.Equal(270, camera.localRotation.eulerAngles.x, 1);
-        Assert.Equal(30, Playa.rotation.eulerAngles.y, 1);
+        Assert.Equal(30, Helpers.Playa.rotation.eulerAngles.y, 1);
 
         Engine.mouseDelta = new Vector2(1800, -2700);
         Engine.Step();
@@ -165,7 +163,7 @@ public class PhysicsInputTests
         var pickup = Scenes.Make("Pickup", null, new Vector3(40, 1, 0));
         pickup.AddComponent<BoxCollider>().isTrigger = true;
         pickup.AddComponent<doorKey>();
-        Playa.position = new Vector3(40, 1, 0);
+        Helpers.Playa.position = new Vector3(40, 1, 0);
         Engine.Run(0.1f);
         Assert.Contains("Key obtained!", Engine.guiBoxes);
         Assert.False(DoorScript.doorKey);
@@ -191,9 +189,9 @@ public class PhysicsInputTests
             Scenes.Make("Platform", lift, new Vector3(0, -0.25f, 0)).AddComponent<BoxCollider>().size = new Vector3(4, 0.5f, 4);
         });
         Engine.Run(2);
-        Assert.Same(lift, Playa.parent);
+        Assert.Same(lift, Helpers.Playa.parent);
         Assert.InRange(lift.position.y, 1.8f, 2.2f);
-        Assert.Equal(lift.position.y + 1, Playa.position.y, 2);
+        Assert.Equal(lift.position.y + 1, Helpers.Playa.position.y, 2);
     }
 
     [Fact]
@@ -219,20 +217,20 @@ public class PhysicsInputTests
             body.AddComponent<Rigidbody>().useGravity = false;
             body.AddComponent<CameraMove>();
         });
-        Playa.position = new Vector3(0, 1, -5);
+        Helpers.Playa.position = new Vector3(0, 1, -5);
         Engine.Run(0.1f);
         Assert.Same(sky, RenderSettings.skybox);
         Assert.Equal(new Vector3(0, 1, 5), cam.transform.position);
 
         // playa rides the carrier while inside it and is let go after.
-        Playa.position = new Vector3(0, 1, -10);
+        Helpers.Playa.position = new Vector3(0, 1, -10);
         Engine.Run(0.1f);
-        Assert.Equal("Carrier", Playa.parent.name);
-        Playa.position = new Vector3(0, 1, -20);
+        Assert.Equal("Carrier", Helpers.Playa.parent.name);
+        Helpers.Playa.position = new Vector3(0, 1, -20);
         Engine.Run(0.1f);
-        Assert.Null(Playa.parent);
+        Assert.Null(Helpers.Playa.parent);
 
-        Playa.position = new Vector3(29.2f, 1, 0);
+        Helpers.Playa.position = new Vector3(29.2f, 1, 0);
         Engine.Run(0.1f);
         Assert.Equal(Vector3.zero, GameObject.Find("Respawner").transform.position);
 

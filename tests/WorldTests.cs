@@ -9,16 +9,26 @@ using Xunit;
 
 public class WorldTests
 {
-    static Transform Playa { get { return GameObject.Find("playa").transform; } }
     static CharacterController Controller { get { return GameObject.Find("playa").GetComponent<CharacterController>(); } }
     static Image Overlay { get { return GameObject.Find("ScreenOverlay").GetComponent<Image>(); } }
 
-    static ObjectDispenser Dispenser(GameObject go, string item)
+    static ObjectDispenser Dispenser(GameObject go, string item) { return InteractionTests.Dispenser(go, 0, item); }
+
+    /// <summary>
+    /// day0 with a teleporter in reach of playa, sending it to (50, 1, 50).
+    /// </summary>
+    static Telepotrter Teleporter(System.Action<Telepotrter> setup)
     {
-        var d = go.AddComponent<ObjectDispenser>();
-        d.itemToDispense = item;
-        d.itemsAvailable = 5;
-        return d;
+        Engine.Reset();
+        Telepotrter teleporter = null;
+        Helpers.Day0(() =>
+        {
+            teleporter = Scenes.Make("Teleporter", null, new Vector3(0, 1, 2)).AddComponent<Telepotrter>();
+            teleporter.player = Controller;
+            teleporter.destination = Scenes.Make("Destination", null, new Vector3(50, 1, 50));
+            setup(teleporter);
+        });
+        return teleporter;
     }
 
     [Fact]
@@ -43,7 +53,7 @@ public class WorldTests
 
         foreach (var x in new[] { 8, 0, 8, -8, 0, -8 })
         {
-            Playa.position = new Vector3(x, 1, 0);
+            Helpers.Playa.position = new Vector3(x, 1, 0);
             Engine.Run(0.1f);
         }
         Assert.True(State.HasItemTimes("again", 2));
@@ -53,55 +63,45 @@ public class WorldTests
     [Fact]
     public void J18_TeleporterWithItemLockAndRotation()
     {
-        Engine.Reset();
-        Telepotrter teleporter = null;
-        Helpers.Day0(() =>
+        Teleporter(t =>
         {
-            teleporter = Scenes.Make("Teleporter", null, new Vector3(0, 1, 2)).AddComponent<Telepotrter>();
-            teleporter.player = Controller;
-            teleporter.destination = Scenes.Make("Destination", null, new Vector3(50, 1, 50));
-            teleporter.destination.transform.rotation = Quaternion.Euler(0, 90, 0);
-            teleporter.setRotation = true;
-            teleporter.requiresItem = "pass";
+            t.destination.transform.rotation = Quaternion.Euler(0, 90, 0);
+            t.setRotation = true;
+            t.requiresItem = "pass";
         });
         Engine.Run(0.2f);
-        Assert.Equal(0, Playa.position.x);
+        Assert.Equal(0, Helpers.Playa.position.x);
 
         State.AddItem("pass");
         Engine.Step();
-        Assert.Equal(new Vector3(50, 1, 50), Playa.position);
-        Assert.Equal(90, Playa.rotation.eulerAngles.y, 1);
+        Assert.Equal(new Vector3(50, 1, 50), Helpers.Playa.position);
+        Assert.Equal(90, Helpers.Playa.rotation.eulerAngles.y, 1);
         Assert.False(State.HasItem("pass"));
     }
 
     [Fact]
     public void J18_TeleporterFadesLocksMovementAndRunsTheFovCurve()
     {
-        Engine.Reset();
-        Telepotrter teleporter = null;
-        Helpers.Day0(() =>
+        var teleporter = Teleporter(t =>
         {
-            teleporter = Scenes.Make("Teleporter", null, new Vector3(0, 1, 2)).AddComponent<Telepotrter>();
-            teleporter.player = Controller;
-            teleporter.destination = Scenes.Make("Destination", null, new Vector3(50, 1, 50));
-            teleporter.requiresTrigger = true;
-            teleporter.Fade = true;
-            teleporter.FadeInDuration = 0.5f;
-            teleporter.FadeOutDuration = 0.5f;
-            teleporter.doFluctuateFOV = true;
+            t.requiresTrigger = true;
+            t.Fade = true;
+            t.FadeInDuration = 0.5f;
+            t.FadeOutDuration = 0.5f;
+            t.doFluctuateFOV = true;
         });
         var fov = Camera.main.fieldOfView;
         Engine.Run(0.5f);
-        Assert.Equal(0, Playa.position.x);
+        Assert.Equal(0, Helpers.Playa.position.x);
 
         teleporter.TryTrigger();
         Engine.Run(0.25f);
         Assert.InRange(Overlay.color.a, 0.4f, 0.6f);
         Assert.False(PlayerMovement2.canMove);
         Assert.Equal(0.3f * fov, Camera.main.fieldOfView, 0);
-        Assert.Equal(0, Playa.position.x);
+        Assert.Equal(0, Helpers.Playa.position.x);
         Engine.Run(0.3f);
-        Assert.Equal(50, Playa.position.x);
+        Assert.Equal(50, Helpers.Playa.position.x);
         Assert.True(PlayerMovement2.canMove);
         Assert.Equal(fov, Camera.main.fieldOfView);
         Engine.Run(0.6f);
@@ -127,18 +127,18 @@ public class WorldTests
             tel.player = Controller;
             tel.destination = Scenes.Make("Back", null, new Vector3(30, 1, 1));
         });
-        Playa.position = new Vector3(0, 1, -19.5f);
+        Helpers.Playa.position = new Vector3(0, 1, -19.5f);
         Engine.Run(0.2f);
-        Assert.Equal(new Vector3(30, 1, 1), Playa.position);
+        Assert.Equal(new Vector3(30, 1, 1), Helpers.Playa.position);
         Engine.Run(0.6f);
-        Assert.Equal(30, Playa.position.x);
+        Assert.Equal(30, Helpers.Playa.position.x);
 
         State.AddItem("ticket");
         Engine.Run(0.3f);
         Assert.True(Overlay.color.a > 0);
-        Assert.Equal(30, Playa.position.x);
+        Assert.Equal(30, Helpers.Playa.position.x);
         Engine.Run(0.3f);
-        Assert.Equal(-50, Playa.position.x);
+        Assert.Equal(-50, Helpers.Playa.position.x);
         Assert.True(State.HasItem("ticket"));
     }
 
@@ -198,10 +198,10 @@ public class WorldTests
         });
         Engine.Step();
         Assert.False(voice.isPlaying);
-        Playa.position = new Vector3(8, 1, 0);
+        Helpers.Playa.position = new Vector3(8, 1, 0);
         Engine.Step();
         Assert.True(voice.isPlaying);
-        Playa.position = new Vector3(0, 1, 0);
+        Helpers.Playa.position = new Vector3(0, 1, 0);
         Engine.Step();
         Assert.False(voice.isPlaying);
 
