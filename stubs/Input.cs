@@ -72,7 +72,6 @@ namespace UnityEngine.InputSystem
 
         public struct CallbackContext
         {
-            public InputAction action;
         }
 
         public struct CompositeSyntax
@@ -86,8 +85,6 @@ namespace UnityEngine.InputSystem
             }
         }
 
-        public string name { get; }
-        public InputActionType type { get; }
         readonly string binding;
         readonly Dictionary<string, string> parts = new Dictionary<string, string>();
 
@@ -97,8 +94,6 @@ namespace UnityEngine.InputSystem
 
         public InputAction(string name = null, InputActionType type = default, string binding = null)
         {
-            this.name = name;
-            this.type = type;
             this.binding = binding;
         }
 
@@ -158,7 +153,7 @@ namespace UnityEngine.InputSystem
             {
                 var key = Key(a.binding);
                 if (key == KeyCode.None) continue;
-                var ctx = new CallbackContext { action = a };
+                var ctx = new CallbackContext();
                 if (Input.Down(key))
                 {
                     a.started?.Invoke(ctx);

@@ -616,8 +616,6 @@ namespace UnityEngine
             set { localRotation = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
-
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 right { get { return rotation * Vector3.right; } }

@@ -89,14 +89,13 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public bool useGravity = true;
-        public float mass = 1;
         Vector3 force;
 
         public void AddForce(Vector3 f) { force += f; }
 
         internal void Integrate(float dt)
         {
-            velocity += (force / mass + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
+            velocity += (force + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
             force = Vector3.zero;
             transform.position += velocity * dt;
         }

@@ -38,6 +38,14 @@ static class Helpers
 
     public static Transform Playa { get { return GameObject.Find("playa").transform; } }
 
+    /// <summary>
+    /// The rotation is within half a degree of the given Euler angles.
+    /// </summary>
+    public static void Turned(Quaternion rotation, float x, float y, float z)
+    {
+        Assert.InRange(Quaternion.Angle(Quaternion.Euler(x, y, z), rotation), 0, 0.5f);
+    }
+
     public static void Click(string name)
     {
         GameObject.Find(name).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();

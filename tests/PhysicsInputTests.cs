@@ -93,11 +93,11 @@ public class PhysicsInputTests
 
         Engine.mouseDelta = new Vector2(0, -9000);
         Engine.Step();
-        Assert.Equal(90, camera.localRotation.eulerAngles.x, 1);
+        Helpers.Turned(camera.localRotation, 90, 0, 0);
         Engine.mouseDelta = new Vector2(900, 9000);
         Engine.Step();
-        Assert.Equal(270, camera.localRotation.eulerAngles.x, 1);
-        Assert.Equal(30, Helpers.Playa.rotation.eulerAngles.y, 1);
+        Helpers.Turned(camera.localRotation, -90, 0, 0);
+        Helpers.Turned(Helpers.Playa.rotation, 0, 30, 0);
 
         Engine.mouseDelta = new Vector2(1800, -2700);
         Engine.Step();
@@ -151,12 +151,12 @@ public class PhysicsInputTests
 
         Helpers.Press(KeyCode.E);
         Engine.Run(0.5f);
-        Assert.Equal(270, door.transform.rotation.eulerAngles.y, 1);
+        Helpers.Turned(door.transform.rotation, 0, -90, 0);
         Assert.Contains("Press E to close", Engine.guiBoxes);
 
         Helpers.Press(KeyCode.E);
         Engine.Run(0.5f);
-        Assert.Equal(0, Quaternion.Angle(Quaternion.identity, door.transform.rotation), 1);
+        Helpers.Turned(door.transform.rotation, 0, 0, 0);
 
         // The other pickup gives the key a second after it is touched.
         DoorScript.doorKey = false;

@@ -80,9 +80,9 @@ public class SmallPartsTests
         });
         Assert.Same(Application.platform == RuntimePlatform.LinuxPlayer ? linux : other, player.clip);
         Engine.Run(1);
-        Assert.Equal(25, spinners[0].rotation.eulerAngles.y, 0);
-        Assert.Equal(25, spinners[1].rotation.eulerAngles.z, 0);
-        Assert.Equal(335, spinners[2].rotation.eulerAngles.x, 0);
+        Helpers.Turned(spinners[0].rotation, 0, 25, 0);
+        Helpers.Turned(spinners[1].rotation, 0, 0, 25);
+        Helpers.Turned(spinners[2].rotation, -25, 0, 0);
         Assert.Same(materials[2], screen.material);
         Engine.Run(0.5f);
         Assert.Same(materials[0], screen.material);

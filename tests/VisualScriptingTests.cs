@@ -245,7 +245,7 @@ public class VisualScriptingTests
         var camera = GameObject.Find("Main Camera").transform;
         Fire();
         Assert.Equal(target.transform.position, GameObject.Find("Note").transform.position);
-        Assert.Equal(90, GameObject.Find("Note").transform.rotation.eulerAngles.y, 1);
+        Helpers.Turned(GameObject.Find("Note").transform.rotation, 0, 90, 0);
         Engine.Run(0.8f);
         Assert.Equal(8, camera.position.z, 1);
         Assert.False(State.Env.CanMove);

@@ -75,7 +75,7 @@ public class WorldTests
         State.AddItem("pass");
         Engine.Step();
         Assert.Equal(new Vector3(50, 1, 50), Helpers.Playa.position);
-        Assert.Equal(90, Helpers.Playa.rotation.eulerAngles.y, 1);
+        Helpers.Turned(Helpers.Playa.rotation, 0, 90, 0);
         Assert.False(State.HasItem("pass"));
     }
 
