@@ -1,3 +1,4 @@
+using System;
 using Steamworks;
 using UnityEngine;
 
@@ -10,12 +11,9 @@ public static class SteamManager
 
     public static bool Initialize(uint appId)
     {
-        // Asking the client to restart through Steam means this process should not go on.
-        if (SteamAPI.RestartAppIfNecessary(new AppId_t(appId)))
-        {
-            Application.Quit();
-            return false;
-        }
+        // The client API reads the app id from the environment when no steam_appid.txt is beside
+        // the game.
+        Environment.SetEnvironmentVariable("SteamAppId", appId.ToString());
         Initialized = SteamAPI.Init();
         return Initialized;
     }

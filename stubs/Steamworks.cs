@@ -1,42 +1,29 @@
 // Stand-in for the Steam client API (namespace Steamworks): the client is not on these machines, so
 // this keeps the app id and the achievements set, in memory.
+using System;
 using System.Collections.Generic;
 
 namespace Steamworks
 {
-    public struct AppId_t
-    {
-        public uint m_AppId;
-
-        public AppId_t(uint value) { m_AppId = value; }
-
-        public static explicit operator AppId_t(uint value) { return new AppId_t(value); }
-    }
-
     public static class SteamAPI
     {
-        internal static AppId_t appId;
+        internal static uint appId;
         internal static bool initialized;
 
         internal static void Reset()
         {
-            appId = default(AppId_t);
+            appId = 0;
             initialized = false;
             SteamUserStats.achievements.Clear();
         }
 
         /// <summary>
-        /// Records the app id; no restart through the client is needed here.
+        /// Takes the app id from the environment, as the client API does without a steam_appid.txt.
         /// </summary>
-        public static bool RestartAppIfNecessary(AppId_t unOwnAppID)
-        {
-            appId = unOwnAppID;
-            return false;
-        }
-
         public static bool Init()
         {
-            initialized = appId.m_AppId != 0;
+            uint.TryParse(Environment.GetEnvironmentVariable("SteamAppId"), out appId);
+            initialized = appId != 0;
             return initialized;
         }
     }
