@@ -17,7 +17,7 @@ public class Fade : IInteraction
 
     public override void Interact(GameObject parent)
     {
-        // blocking stays true for the whole fade and is cleared only when the loop ends.
+        // blocking stays true for the whole fade; when the loop ends the parent's sequence goes on.
         blocking = true;
         StartCoroutine(DoFade(fadeDuration, FadePercentage, parent));
     }
@@ -45,6 +45,8 @@ public class Fade : IInteraction
             yield return null;
         }
         blocking=false;
+        parent.GetComponent<Interactable>().interactionCounter++;
+        parent.GetComponent<Interactable>().Interact();
         //that's it, we're done here :)
     }
 

@@ -123,13 +123,14 @@ public class InteractableBase : MonoBehaviour, IInteractionMessages
 
     public void Focused()
     {
-        if (ShowMessage())
-        {
-            InteractionDelegate OnInteactionDelegate = OnInteraction;
+        InteractionDelegate OnInteactionDelegate = OnInteraction;
 
-            // State is pushed only when a first message was shown, matching the pop in
-            // OnInteraction.
-            State.PushState(new GameEnv(null, false, false, null, OnInteactionDelegate, null, null), ref oldState);
+        // Pushed before the first message, so a "##" dialog's layer lies above it; popped again
+        // when no message was shown, matching the pop in OnInteraction.
+        State.PushState(new GameEnv(null, false, false, null, OnInteactionDelegate, null, null), ref oldState);
+        if (!ShowMessage())
+        {
+            State.PopState(ref oldState);
         }
     }
 

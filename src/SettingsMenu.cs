@@ -89,8 +89,8 @@ public class SettingsMenu : MonoBehaviour
         fovSlider = GameObject.Find("FovSlider").GetComponent<Slider>();
 
         graphicsSlider = GameObject.Find("GraphicsPresetSlider").GetComponent<Slider>();
-        // The slider runs up to the number of quality levels. The name lookups treat its value as
-        // 1-based.
+        // The slider runs up to the number of quality levels. The name lookups and
+        // SetQualityLevel treat its value as 1-based.
         graphicsSlider.maxValue = QualitySettings.names.Length;
         graphicsPresetNameText = GameObject.Find("GraphicsPresetName").GetComponent<Text>();
 
@@ -132,7 +132,7 @@ public class SettingsMenu : MonoBehaviour
 
 
         // Saved values take effect at startup without waiting for Apply.
-        QualitySettings.SetQualityLevel(settings.data.graphicsPreset);
+        QualitySettings.SetQualityLevel(settings.data.graphicsPreset - 1);
         QualitySettings.vSyncCount = (settings.data.vsync ? 1 : 0);
         Application.targetFrameRate = settings.data.targetFPS;
 
@@ -428,7 +428,7 @@ public class SettingsMenu : MonoBehaviour
         //Apply new Settings
         settings.Save();
 
-        QualitySettings.SetQualityLevel(settings.data.graphicsPreset);
+        QualitySettings.SetQualityLevel(settings.data.graphicsPreset - 1);
         QualitySettings.vSyncCount = (settings.data.vsync ? 1 : 0);
         Application.targetFrameRate = settings.data.targetFPS;
 

@@ -90,8 +90,11 @@ public class HudTests
         Assert.False(dialog.GetComponent<Canvas>().enabled);
         Assert.True(State.HasItem("barn key"));
         Assert.NotNull(GameObject.Find("InteractableMessage"));
-        // The dialog's layer goes; the one the focus pushed above it stays.
+        // The dialog's layer goes; the focus layer below it stays, and the player can look again.
         Assert.Equal(layers + 1, State.Envs.Count);
+        Assert.True(State.Env.CanLook);
+        Helpers.Press(KeyCode.E);
+        Assert.Equal(layers, State.Envs.Count);
     }
 
     [Fact]

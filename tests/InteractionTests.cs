@@ -260,6 +260,7 @@ public class InteractionTests
         Engine.Run(0.6f);
         Assert.Equal(0.8f, overlay.color.a, 3);
         Assert.False(fade.blocking);
+        Assert.True(State.HasItem("after fade"));
     }
 
     [Fact]

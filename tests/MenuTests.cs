@@ -100,7 +100,7 @@ public class MenuTests
         var camera = Camera.main;
         var menu = GameObject.Find("SettingsMenu").GetComponent<SettingsMenu>();
         Assert.Equal(66, camera.fieldOfView);
-        Assert.Equal(5, QualitySettings.GetQualityLevel());
+        Assert.Equal("Very High", QualitySettings.names[QualitySettings.GetQualityLevel()]);
         Assert.Equal(1, QualitySettings.vSyncCount);
         Assert.Equal(90, Application.targetFrameRate);
         Assert.Equal(0.7f, AudioListener.volume);
@@ -125,7 +125,7 @@ public class MenuTests
         GameObject.Find("TFPSSilder").GetComponent<Slider>().value = 60;
         Assert.Equal("60", GameObject.Find("TFPSText").GetComponent<Text>().text);
         Helpers.Click("Apply");
-        Assert.Equal(2, QualitySettings.GetQualityLevel());
+        Assert.Equal(1, QualitySettings.GetQualityLevel());
         Assert.Equal(0, QualitySettings.vSyncCount);
         Assert.Equal(60, Application.targetFrameRate);
         Assert.False(post.enabled);

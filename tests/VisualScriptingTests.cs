@@ -225,25 +225,31 @@ public class VisualScriptingTests
     }
 
     [Fact]
-    public void J23_TeleportZoomFadeAndAchievement()
+    public void J23_TeleportZoomFadeAndAchievementInAWaitInteraction()
     {
         GameObject target = null;
         Machine((graph, start) =>
         {
+            var statue = GameObject.Find("Machine");
+            statue.transform.position = new Vector3(0, 1.8f, 2);
+            statue.AddComponent<BoxCollider>();
+            var wait = Add(graph, new WaitInteraction { Initial = true });
             target = Scenes.Make("Target", null, new Vector3(0, 1.8f, 10));
             target.transform.rotation = Quaternion.Euler(0, 90, 0);
             var teleport = Add(graph, new Teleport(), new { Teleportee = GameObject.Find("Note"), Destination = target, SetRotation = true });
             var zoom = Add(graph, new Zoom(), new { Camera = GameObject.Find("Main Camera"), Target = target });
             var fade = Add(graph, new Pelnovan.Fade());
             var grant = Add(graph, new Pelnovan.GrantAchievement { AchievementToGrant = "SEEN" });
-            graph.Connect(start, teleport.enter);
+            graph.Connect(wait.OnFocus, teleport.enter);
             graph.Connect(teleport.exit, zoom.enter);
             graph.Connect(zoom.exit, fade.enter);
             graph.Connect(fade.exit, grant.enter);
+            graph.Connect(grant.exit, wait.enter);
         });
         SteamManager.Initialize(480);
         var camera = GameObject.Find("Main Camera").transform;
-        Fire();
+        var layers = State.Envs.Count;
+        Helpers.Press(KeyCode.E);
         Assert.Equal(target.transform.position, GameObject.Find("Note").transform.position);
         Helpers.Turned(GameObject.Find("Note").transform.rotation, 0, 90, 0);
         Engine.Run(0.8f);
@@ -251,6 +257,7 @@ public class VisualScriptingTests
         Assert.False(State.Env.CanMove);
         Engine.Run(1.5f);
         Assert.Equal(0, camera.position.z, 3);
+        Assert.Equal(layers, State.Envs.Count);
         Assert.True(State.Env.CanMove);
         bool achieved;
         Assert.True(SteamUserStats.GetAchievement("SEEN", out achieved) && achieved);

@@ -227,7 +227,9 @@ public class WorldTests
         Assert.Equal(6, State.ModeMap.Count);
         Assert.True(State.IsLevel);
         Assert.Equal("day0", CrashReportHandler.GetUserMetadata("level"));
-        Assert.Equal("playa (UnityEngine.Transform)", CrashReportHandler.GetUserMetadata("player_position"));
+        Helpers.Playa.position = new Vector3(2, 1, 0);
+        Engine.Step();
+        Assert.StartsWith("(2.00, ", CrashReportHandler.GetUserMetadata("player_position"));
         Assert.Single(State.ReadGameSaves());
         bool achieved;
         Assert.False(SteamUserStats.GetAchievement("x", out achieved));

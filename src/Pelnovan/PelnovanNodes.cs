@@ -117,9 +117,10 @@ namespace Pelnovan {
           var finalPosition = camera.transform.position;
           var finalRotation = camera.transform.rotation;
 
-          // The PelnovanInteractable must be on the flow's own GameObject. This push is undone
-          // only by the PopState after the zoom-out, and both use the same oldState field.
-          State.PushState(new GameEnv(null, false, null, false, null, null, null), ref flow.stack.gameObject.GetComponent<PelnovanInteractable>().oldState);
+          // This push is undone only by the PopState after the zoom-out, through its own handle,
+          // so the layer held in the PelnovanInteractable's oldState stays.
+          FlatGameEnv oldEnv = null;
+          State.PushState(new GameEnv(null, false, null, false, null, null, null), ref oldEnv);
 
           // Pulls the stopping pose back toward the camera. 0 stops exactly on Target and 1 does
           // not move at all. With 0.2 the camera covers 80% of the distance.
@@ -160,7 +161,7 @@ namespace Pelnovan {
               yield return null;
           } while (currentTime < duration);
 
-          State.PopState(ref flow.stack.gameObject.GetComponent<PelnovanInteractable>().oldState);
+          State.PopState(ref oldEnv);
       }
 
       protected override IEnumerator OnFlow(Flow flow) {

@@ -57,7 +57,7 @@ namespace Pelnovan.Behaviors {
       CrashReportHandler.SetUserMetadata("level", SceneManager.GetActiveScene().name);
       var player = GameObject.Find("playa");
       if(player != null) {
-        CrashReportHandler.SetUserMetadata("player_position", player.transform.ToString());
+        CrashReportHandler.SetUserMetadata("player_position", player.transform.position.ToString());
       } else {
         CrashReportHandler.SetUserMetadata("player_position", "is_null");
       }
