@@ -45,7 +45,7 @@ public class AvatarNPC : MonoBehaviour
         {
             go = Instantiate(Avatar.ModelPrefab, this.transform);
             go.transform.localPosition = new Vector3(0, 0, 0);
-            go.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            go.transform.localRotation = Quaternion.identity;
             // HideAndDontSave keeps the spawned model out of the hierarchy and out of the saved
             // scene, so Awake rebuilds it on load.
             go.hideFlags = HideFlags.HideAndDontSave;

@@ -30,9 +30,9 @@ public class GameObjectActiveInactive : IInteraction
         if (go.transform.TryGetComponent<BoxCollider>(out BoxCollider collider)){ //and collider of self
             collider.enabled = value;
         }
-        // This runs once for every object in the tree, so a non-empty message is typed once per
-        // object. It needs an Interactable on this object.
-        if(message.Length > 0) {
+        // A non-empty message is typed once, for the object the interaction toggles. It needs an
+        // Interactable on this object.
+        if(message.Length > 0 && go == GameObjectToToggle) {
                 messaging.TypeMessage(this, message, this.GetComponent<Interactable>().ShowHasMoreIndicator, this.GetComponent<Interactable>().SpeakerName);
         }
     }

@@ -148,7 +148,7 @@ public class InteractableBase : MonoBehaviour, IInteractionMessages
 
         // sorting is needed in case one interaction is (blocking==false)
         // because it would execute the interaction on first focus
-        if (Interactions.Length>0 && Interactions[0].Index != 0)
+        if (Interactions.Length>0)
         {
             Array.Sort(Interactions, (IInteraction x, IInteraction y) =>  {
                 return x.Index.CompareTo(y.Index);

@@ -37,7 +37,7 @@ public class LevelLoader : ITriggerable
     public void TryLoadLevel() { 
         distsance = Vector3.Distance(transform.position, player.transform.position);
 
-        if (distsance < radious )
+        if (distsance < radious && !alreadyTriggered)
         {
             // An empty requiresItem means no item is needed; without the item nothing happens and
             // the next check tries again.

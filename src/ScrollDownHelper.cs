@@ -38,16 +38,16 @@ public class ScrollDownHelper : MonoBehaviour
         switch (sr.verticalScrollbar.direction)
         {
             case Scrollbar.Direction.BottomToTop:
-                // For BottomToTop, value 1 is the top. The hint shows until the value is 0.9 or
-                // more.
-                showScrollDownImage = sr.verticalScrollbar.value < 0.9f;
+                // For BottomToTop, value 1 is the top and 0 the bottom. The hint shows until the
+                // value is 0.1 or less.
+                showScrollDownImage = sr.verticalScrollbar.value > diffThreshold;
                 break;
             case Scrollbar.Direction.TopToBottom:
-                showScrollDownImage = sr.verticalScrollbar.value > diffThreshold;
+                showScrollDownImage = sr.verticalScrollbar.value < 0.9f;
                 break;
             default:
                 // Other directions are treated like BottomToTop.
-                showScrollDownImage = sr.verticalScrollbar.value < 0.9f;
+                showScrollDownImage = sr.verticalScrollbar.value > diffThreshold;
                 break;
         }
         scrollDownImage.SetActive(showScrollDownImage);

@@ -33,6 +33,7 @@ public class Telepotrter : ITriggerable
 	public bool doFluctuateFOV;
 	protected static bool bIsFluctuating;
 	private SingleCurveData scd;
+	private bool fading;
 
 	private void Awake() {
 		scd = Resources.Load<SingleCurveData>("FOVCurveData");
@@ -58,7 +59,8 @@ public class Telepotrter : ITriggerable
 	public void TryTeleport()
 	{
 		distsance = Vector3.Distance(this.transform.position, player.transform.position);
-		if (distsance < radious)
+		// No new teleport starts while a fade-in is still on its way to the move.
+		if (distsance < radious && !fading)
 		{
 			// An empty requiresItem means no lock. Without the item nothing happens. With
 			// removeAfterUnlock the item is used up by this teleport.
@@ -127,6 +129,7 @@ public class Telepotrter : ITriggerable
 		// Movement is locked only for the fade-in and is released right after the move, before
 		// fade-out.
 		DisableMovement();
+		fading = true;
         var scImage = Helpers.GetOverlayImage();
 		// A zero fadeInDuration skips this loop, so the teleport happens on the first step.
 		while (currentTime < fadeInDuration)
@@ -138,6 +141,7 @@ public class Telepotrter : ITriggerable
 
 
 		Teleport();
+		fading = false;
 		EnableMovement();
 
 		currentTime = 0f;

@@ -21,6 +21,7 @@ public class Telepotrterr : ITriggerable
 	public bool Fade;
 	public Color FadeColor;
 	public float FadeInDuration, FadeOutDuration;
+	private bool fading;
 
 	private Inventory InventorySystem;	
 	
@@ -43,7 +44,8 @@ public class Telepotrterr : ITriggerable
 	public void TryTeleport()
 	{
 		distsance = Vector3.Distance(this.transform.position, player.transform.position);
-		if (distsance < radious)
+		// No new teleport starts while a fade-in is still on its way to the move.
+		if (distsance < radious && !fading)
 		{
 			// An empty requiresItem means no lock. A missing item cancels the teleport. With
 			// removeAfterUnlock the item is taken.
@@ -79,6 +81,7 @@ public class Telepotrterr : ITriggerable
     IEnumerator DoFade(float fadeInDuration, float fadeOutDuration)
     {
         var scImage = Pelnovan.Helpers.GetOverlayImage();
+        fading = true;
         float currentTime = 0f;
         float start = 0f;
 
@@ -91,6 +94,7 @@ public class Telepotrterr : ITriggerable
         // The move happens at full overlay opacity, and the player can still move during both
         // fades.
         Teleport();
+        fading = false;
 
         currentTime = 0f;
         start = scImage.color.a;

@@ -40,19 +40,25 @@ namespace UnityEngine
         public float pitch = 1;
         public bool loop;
         public float time;
-        public bool isPlaying { get; private set; }
+        bool playing;
         readonly List<(AudioClip clip, float time)> oneShots = new List<(AudioClip, float)>();
         float[] output = new float[0];
+
+        /// <summary>
+        /// True while the clip or a one-shot plays.
+        /// </summary>
+        public bool isPlaying { get { return playing || oneShots.Count > 0; } }
 
         public void Play()
         {
             time = 0;
-            isPlaying = clip != null;
+            playing = clip != null;
         }
 
         public void Stop()
         {
-            isPlaying = false;
+            playing = false;
+            oneShots.Clear();
             time = 0;
         }
 
@@ -97,7 +103,7 @@ namespace UnityEngine
             var step = dt * pitch;
             float rate = clip != null ? clip.frequency : oneShots.Select(o => o.clip.frequency).DefaultIfEmpty(0).Max();
             var buffer = new float[Math.Max(0, (int)(step * rate)) * 2];
-            if (isPlaying)
+            if (playing)
             {
                 var end = time + step;
                 Mix(buffer, clip, time, Math.Min(end, clip.length));
@@ -110,8 +116,8 @@ namespace UnityEngine
                     }
                     else
                     {
-                        time = clip.length;
-                        isPlaying = false;
+                        time = 0;
+                        playing = false;
                     }
                 }
             }
@@ -138,7 +144,7 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 foreach (var s in go.GetComponents<AudioSource>())
                 {
-                    if (s.enabled && (s.isPlaying || s.oneShots.Count > 0)) s.Advance(dt);
+                    if (s.enabled && s.isPlaying) s.Advance(dt);
                 }
             }
         }

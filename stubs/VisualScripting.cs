@@ -105,7 +105,7 @@ namespace Bolt
 
     public sealed class ValueInput : UnitPort
     {
-        internal Type type;
+        public Type type { get; internal set; }
         internal object declaredDefault;
         internal bool nullMeansSelf;
         internal ValueOutput connection;

@@ -52,12 +52,12 @@ public class InteractionTests
         Helpers.Day0();
         var go = Scenes.Make("Actor");
         var interactable = go.AddComponent<Interactable>();
+        Dispenser(go, 0, "a");
         Dispenser(go, 2, "c");
         var gate = go.AddComponent<HasItem>();
         gate.Index = 1;
         gate.hasItem = "key";
         gate.checkFailureMessages = new[] { "Locked.", "Still locked." };
-        Dispenser(go, 0, "a");
         Engine.Step();
 
         interactable.Interact();
@@ -86,7 +86,11 @@ public class InteractionTests
         Engine.Reset();
         Helpers.Day0();
         var layers = State.Envs.Count;
-        var show = Actor<ShowMessage>(s => s.message = new[] { "first", "", "second" });
+        var show = Actor<ShowMessage>(s =>
+        {
+            s.message = new[] { "first", "", "second" };
+            s.OneShot = false;
+        });
         Use(show);
         Assert.Equal(layers + 1, State.Envs.Count);
         Engine.Run(0.5f);

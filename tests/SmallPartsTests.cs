@@ -87,14 +87,17 @@ public class SmallPartsTests
         Engine.Run(0.5f);
         Assert.Same(materials[0], screen.material);
 
-        Assert.True(hint.activeSelf);
+        // The hint shows at the top, with content below, and hides at the bottom.
         bar.value = 0.95f;
+        Engine.Step();
+        Assert.True(hint.activeSelf);
+        bar.value = 0.05f;
         Engine.Step();
         Assert.False(hint.activeSelf);
         bar.direction = Scrollbar.Direction.TopToBottom;
         Engine.Step();
         Assert.True(hint.activeSelf);
-        bar.value = 0.05f;
+        bar.value = 0.95f;
         Engine.Step();
         Assert.False(hint.activeSelf);
         bar.value = 0.5f;
@@ -129,6 +132,7 @@ public class SmallPartsTests
         });
         var copy = npc.transform.GetChild(0);
         Assert.Equal(HideFlags.HideAndDontSave, copy.gameObject.hideFlags);
+        Helpers.Turned(copy.rotation, 0, 0, 0);
         Assert.Equal(new Vector3(5, 2, 5), copy.GetChild(0).position);
         Assert.DoesNotContain(copy.gameObject, Pelnovan.Helpers.AllSceneObjects());
         Assert.Contains(npc, Pelnovan.Helpers.AllSceneObjects());

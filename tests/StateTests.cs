@@ -63,6 +63,8 @@ public class StateTests
         State.LevelBegin();
         State.SceneUnload();
         State.AppendSave();
+        State.AddItem("map");
+        Assert.Equal(1u, State.LevelLog.Single().NewState.Single().Count);
 
         Assert.True(File.Exists(Engine.persistentDataPath + "/SteamCloud_Lotus.sav"));
         var save = State.ReadGameSaves().Single();
@@ -89,9 +91,10 @@ public class StateTests
         File.WriteAllText(Engine.persistentDataPath + "/SteamCloud_Lotus.sav", "not xml");
         Assert.Empty(State.ReadGameSaves());
 
+        // Appending leaves the unreadable file as it is.
         State.ResetGame(null);
         State.AppendSave();
-        Assert.Single(State.ReadGameSaves());
+        Assert.Equal("not xml", File.ReadAllText(Engine.persistentDataPath + "/SteamCloud_Lotus.sav"));
     }
 
     [Fact]

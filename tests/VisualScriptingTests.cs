@@ -124,6 +124,13 @@ public class VisualScriptingTests
         playa.position = new Vector3(0, 1, 0);
         Engine.Run(0.1f);
         Assert.Equal(1, Count("left"));
+
+        // With its handlers unregistered, the statue is aimed at within the default radius.
+        var statue = GameObject.Find("Statue");
+        statue.GetComponent<FlowMachine>().enabled = false;
+        Engine.mouseDelta = new Vector2(2700, 0);
+        Engine.Step();
+        Assert.Same(statue.GetComponent<PelnovanInteractable>(), mango.MouseLook.ii2LookAt);
     }
 
     [Fact]
@@ -305,18 +312,26 @@ public class VisualScriptingTests
     {
         GameObject a = null, b = null, c = null;
         Camera camera = null;
+        AudioSource speaker = null;
         Machine((graph, start) =>
         {
             a = Scenes.Make("A");
             b = Scenes.Make("B");
             c = Scenes.Make("C");
             camera = Scenes.Make("Cam").AddComponent<Camera>();
+            speaker = Scenes.Make("Speaker").AddComponent<AudioSource>();
             b.SetActive(false);
             var source = Add(graph, new Source { value = new List<GameObject> { a } });
             var lists = Add(graph, new MultiActivivateEnable());
+            // The Disable list is given as a list of the port's own type.
+            var disable = (System.Collections.IList)Activator.CreateInstance(lists.valueInputs["Disable"].type);
+            disable.Add(speaker);
+            var behaviours = Add(graph, new Source { value = disable });
             graph.Connect(start, source.enter);
-            graph.Connect(source.exit, lists.enter);
+            graph.Connect(source.exit, behaviours.enter);
+            graph.Connect(behaviours.exit, lists.enter);
             graph.Connect(source.output, lists.valueInputs["Off GameObjects"]);
+            graph.Connect(behaviours.output, lists.valueInputs["Disable"]);
             var counted = Add(graph, new MultiActivivateEnable
             {
                 ActivateCount = 1,
@@ -333,6 +348,7 @@ public class VisualScriptingTests
         Assert.True(b.activeSelf);
         Assert.False(c.activeSelf);
         Assert.False(camera.enabled);
+        Assert.False(speaker.enabled);
     }
 
     [Fact]
@@ -367,7 +383,9 @@ public class VisualScriptingTests
         }
         Assert.Equal(10, Count("random"));
         Assert.Equal(10, Count("parallel"));
-        Assert.Equal(0, Count("next"));
+        Assert.Equal(10, Count("next"));
+        Flow.New(new Ludiq.GraphStack(machine).ToReference()).Invoke(units.First(d => (string)d.defaultValues["Item"] == "p").exit);
+        Assert.Equal(11, Count("next"));
     }
 
     [Fact]

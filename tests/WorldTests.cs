@@ -106,6 +106,14 @@ public class WorldTests
         Assert.Equal(fov, Camera.main.fieldOfView);
         Engine.Run(0.6f);
         Assert.Equal(0, Overlay.color.a, 3);
+
+        // In reach without a trigger, one fade teleports once.
+        teleporter.requiresTrigger = false;
+        Helpers.Playa.position = new Vector3(0, 1, 0);
+        Engine.Run(0.6f);
+        Helpers.Playa.position = new Vector3(40, 1, 50);
+        Engine.Step();
+        Assert.Equal(40, Helpers.Playa.position.x);
     }
 
     [Fact]
@@ -140,6 +148,9 @@ public class WorldTests
         Engine.Run(0.3f);
         Assert.Equal(-50, Helpers.Playa.position.x);
         Assert.True(State.HasItem("ticket"));
+        Helpers.Playa.position = new Vector3(-40, 1, 0);
+        Engine.Step();
+        Assert.Equal(-40, Helpers.Playa.position.x);
     }
 
     [Fact]

@@ -154,7 +154,7 @@ namespace Pelnovan
 		protected override ControlOutput OnFlow(Flow flow)
 		{
 			// Get the input AudioSource from the graph
-			var gameObject = flow.GetValue<AudioSource>(GameObject);
+			var gameObject = flow.GetValue<GameObject>(GameObject);
 			// Unlike PlaySound, this only looks for an existing AudioSource and never adds one.
 			var audioSource = flow.GetValue<AudioSource>(AudioSource) ?? gameObject.GetComponent<AudioSource>();
 
@@ -189,7 +189,7 @@ namespace Pelnovan
 		protected override System.Collections.IEnumerator OnFlow(Flow flow)
 		{
 			// Get the input AudioSource from the graph
-			var gameObject = flow.GetValue<AudioSource>(GameObject);
+			var gameObject = flow.GetValue<GameObject>(GameObject);
 			var auds = flow.GetValue<AudioSource>(AudioSource) ?? gameObject.GetComponent<AudioSource>();
 
 			// If no AudioSource is both provided and could be found, throw an exception
@@ -198,8 +198,8 @@ namespace Pelnovan
 				throw new ArgumentException("Unable to find audio source");
 			}
 
-			// Wait while the AudioSource is not at the end of the clip
-			yield return new WaitUntil(() => auds.time >= auds.clip.length);
+			// Wait until the AudioSource stops playing, its clip or a one-shot
+			yield return new WaitUntil(() => !auds.isPlaying);
 			yield return exit;
 		}
 	}

@@ -183,8 +183,8 @@ namespace Pelnovan {
             } else {
                 miltiEnable = null;
                 miltiDisable = null;
-                Enable = ValueInput<List<GameObject>>("Enable");
-                Disable = ValueInput<List<GameObject>>("Disable");
+                Enable = ValueInput<List<Behaviour>>("Enable");
+                Disable = ValueInput<List<Behaviour>>("Disable");
             }
 		}
     }

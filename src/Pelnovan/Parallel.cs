@@ -10,8 +10,8 @@ using UnityEngine.Events;
 
 namespace Pelnovan {
     /// <summary>
-    /// Sends each entry to one randomly picked numbered output. With 4 steps the pick is 0 to 3,
-    /// because the integer Random.Range excludes its upper bound.
+    /// Sends each entry to one randomly picked numbered output, then to next. With 4 steps the
+    /// pick is 0 to 3, because the integer Random.Range excludes its upper bound.
     /// </summary>
     [UnitCategory("Pelnovan")]
     public class Parallel : Unit {
@@ -27,7 +27,7 @@ namespace Pelnovan {
         [DoNotSerialize]
         public ControlOutput next { get; private set; }
 
-        [DoNotSerialize, Inspectable, InspectorLabel("Steps"), UnitHeaderInspectable("Steps")]
+        [Inspectable, InspectorLabel("Steps"), UnitHeaderInspectable("Steps")]
         public int outputCount = 4;
 
         protected override void Definition() {
@@ -59,7 +59,7 @@ namespace Pelnovan {
             flow.RestoreStack(stack);
             flow.DisposePreservedStack(stack);
 
-            return null;
+            return next;
         }
 
         private IEnumerator EnterCoroutine(Flow flow) {
@@ -72,6 +72,8 @@ namespace Pelnovan {
 
             flow.RestoreStack(stack);
             flow.DisposePreservedStack(stack);
+
+            yield return next;
         }
     }
 }

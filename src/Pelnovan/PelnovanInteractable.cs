@@ -13,12 +13,12 @@ namespace Pelnovan {
     internal class PelnovanInteractable : MonoBehaviour, IPelnovanInteractable {
 
       /// <summary>
-      /// Taken from the handler set selected for interaction; 10 when no interaction key is set.
+      /// Taken from the handler set selected for interaction; 10 when no registered set is selected.
       /// </summary>
       public float InteractionRadious {
         get {
-          if(NextInteractGuid != null) {
-            return Events[NextInteractGuid].Item7;
+          if(NextInteractGuid != null && Events.TryGetValue(NextInteractGuid, out var tuple)) {
+            return tuple.Item7;
           }
           return 10;
         }

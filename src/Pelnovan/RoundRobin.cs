@@ -27,7 +27,7 @@ namespace Pelnovan {
         [DoNotSerialize]
         public ReadOnlyCollection<ControlOutput> multiOutputs { get; private set; }
 
-        [DoNotSerialize, Inspectable, InspectorLabel("Steps"), UnitHeaderInspectable("Steps")]
+        [Inspectable, InspectorLabel("Steps"), UnitHeaderInspectable("Steps")]
         public int outputCount = 4;
 
         protected override void Definition() {

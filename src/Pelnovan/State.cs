@@ -166,8 +166,12 @@ namespace Pelnovan
             try
             {
                 // The whole list is rewritten with one more entry. An unreadable file reads as
-                // empty, so the rewrite then holds only this save.
+                // empty; it is left as it is, so its earlier saves are not lost.
                 var saves = ReadGameSaves();
+                if (saves.Count == 0 && File.Exists(Application.persistentDataPath + FILENAME))
+                {
+                    throw new IOException("Save file could not be read");
+                }
                 saves.Add(new GameSave(SceneManager.GetActiveScene().name, PlayerState.ToArray(), PlayTime, LevelLog.ToArray()));
                 WriteGameSaves(saves);
             }
@@ -284,7 +288,8 @@ namespace Pelnovan
                 // Subtracting from the nullable gives a TimeSpan?. The ?? only unwraps it, since
                 // LevelStart is non-null here.
                 TimeSpan reftime = DateTime.Now - LevelStart ?? TimeSpan.Zero;
-                LevelLog.Add(new LevelPlayLog(SceneManager.GetActiveScene().name, reftime, PlayerState.ToArray()));
+                // The slots are copied, so later changes to the inventory leave this entry as it was.
+                LevelLog.Add(new LevelPlayLog(SceneManager.GetActiveScene().name, reftime, PlayerState.Select(s => new Slot { Name = s.Name, Count = s.Count }).ToArray()));
                 PlayTime += reftime;
                 LevelStart = null;
             }

@@ -130,7 +130,7 @@ namespace Pelnovan
                     }
                 }
 
-                if (Initial || (OnProxmityEnter == null || OnProxmityEnter.hasAnyConnection))
+                if (Initial || (OnProxmityEnter != null && OnProxmityEnter.hasAnyConnection))
                 {
                     var interactable = flow.stack.gameObject.GetComponent<PelnovanInteractable>();
                     if (interactable)
@@ -139,7 +139,7 @@ namespace Pelnovan
                     }
                 }
 
-                if (Initial || (OnProxmityExit == null || OnProxmityExit.hasAnyConnection))
+                if (Initial || (OnProxmityExit != null && OnProxmityExit.hasAnyConnection))
                 {
                     var interactable = flow.stack.gameObject.GetComponent<PelnovanInteractable>();
                     if (interactable)

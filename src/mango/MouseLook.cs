@@ -206,6 +206,12 @@ public class MouseLook : MonoBehaviour
                         }
                     }
                 }
+                else if (ii2LookAt != null)
+                {
+                    // Nothing hit also counts as a change of target.
+                    ii2LookAt.LookAway();
+                    ii2LookAt = null;
+                }
                 // The laser shows when Focus is pressed with nothing focused, including when the
                 // ray hits nothing. Release hides it again.
                 if (inspected && !foundInteractable)
