@@ -70,8 +70,7 @@ public class ShowMessage : IInteraction, IInteractionMessages
         // At the end of the array the index resets to 0 for the next run and the box is unfocused.
         // false tells callers the messages are over.
         if(message_i == message.Length){   //when it hits the end of the array return i to 0
-            if(message_i == message.Length)
-                message_i=0;
+            message_i=0;
             messaging.Unfocused(this);
             return false;
         } else {
