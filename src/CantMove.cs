@@ -18,14 +18,14 @@ public class CantMove : IInteraction
 
     public override void Interact(GameObject parent)
     {
-        StartCoroutine(cw(delay));
+        StartCoroutine(LimitMovementFor(delay));
     }
 
     void Start() {}
     // Update is called once per frame
     void Update(){}
 
-    IEnumerator cw(float _delay)
+    IEnumerator LimitMovementFor(float _delay)
     {
         FlatGameEnv oldState = null;
         // oldState is passed by ref so the matching PopState can restore the state that this push

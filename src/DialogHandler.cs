@@ -42,12 +42,12 @@ public class DialogHandler : MonoBehaviour
 
         // Unlike camera and player, these three are always replaced by the children under Canvas,
         // even if set in the inspector.
-        Transform Canvas = this.transform.Find("Canvas");
+        Transform canvas = this.transform.Find("Canvas");
 
-        text = Canvas.Find("Text").gameObject;
+        text = canvas.Find("Text").gameObject;
 
-        button1 = Canvas.Find("Button1").gameObject;
-        button2 = Canvas.Find("Button2").gameObject;
+        button1 = canvas.Find("Button1").gameObject;
+        button2 = canvas.Find("Button2").gameObject;
     }
 
     public void Button1Click()

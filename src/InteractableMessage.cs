@@ -50,11 +50,11 @@ public class InteractableMessage : MonoBehaviour
 
     }
 
-    public void ShowLookAtText(string LookAtText, Interactable FromGameObject = null)
+    public void ShowLookAtText(string LookAtText, Interactable fromInteractable = null)
     {
         text.text = string.IsNullOrEmpty(LookAtText) ? DefaultLookAtText : LookAtText;
         text.enabled = true;
-        CurrentLookAtInteractable = FromGameObject;
+        CurrentLookAtInteractable = fromInteractable;
     }
 
     public void HideLookAtText()
@@ -71,7 +71,7 @@ public class InteractableMessage : MonoBehaviour
         Vector3 fwd = Camera.main.transform.TransformDirection(Vector3.forward);
         // Cast from the screen centre along camera forward, capped at 25 units; each
         // Interactable's InteractionRadious can shorten that further.
-        bool Raycast = Physics.Raycast(ray.origin, fwd, out RaycastHit raycastHit, 25f);
+        bool hitting = Physics.Raycast(ray.origin, fwd, out RaycastHit raycastHit, 25f);
 
         if (messaging.Visible() || dialog.Visible() || password.Visible() || map.Visible())
         {
@@ -82,7 +82,7 @@ public class InteractableMessage : MonoBehaviour
             textGameObject.SetActive(true);
         }
 
-        if (Raycast && raycastHit.collider.gameObject.TryGetComponent(out Interactable interactable))
+        if (hitting && raycastHit.collider.gameObject.TryGetComponent(out Interactable interactable))
         {
             // Beyond the object's own radius the prompt is hidden even though the ray hit.
             if (interactable.InteractionRadious >= raycastHit.distance)

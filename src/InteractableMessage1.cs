@@ -42,19 +42,19 @@ public class InteractableMessage1 : MonoBehaviour
         if (messaging.busy != null){
             Disable();
         };
-        Interactable Iscript;
-        if (hitting && hit.collider.gameObject.TryGetComponent<Interactable>(out Iscript))
+        Interactable interactable;
+        if (hitting && hit.collider.gameObject.TryGetComponent<Interactable>(out interactable))
         {
             // A hit inside the 60 m cast but beyond the object's InteractionRadious still hides
             // the prompt.
-            if (Iscript.InteractionRadious >= hit.distance){
-                if (messaging.busy != Iscript){
+            if (interactable.InteractionRadious >= hit.distance){
+                if (messaging.busy != interactable){
                     // An empty LookAtMessage falls back to the default message.
-                    if (Iscript.LookAtMessage.Equals("")){
+                    if (interactable.LookAtMessage.Equals("")){
                         text.text = message;
                         Enable();
                     }else{
-                        text.text = Iscript.LookAtMessage;
+                        text.text = interactable.LookAtMessage;
                         Enable();
                     }
                 }

@@ -12,7 +12,7 @@ public class timedactiveinactive : IInteraction
     public override void Interact(GameObject parent) {
         // Each Interact starts its own timer. delay is private but serialized, so it is set in the
         // inspector.
-        StartCoroutine (cx(delay));
+        StartCoroutine (SetActiveAfter(delay));
     }
 
     void dispenseItem()
@@ -31,7 +31,7 @@ public class timedactiveinactive : IInteraction
     // Update is called once per frame
     void Update(){}
 
-    IEnumerator cx (float _delay) {
+    IEnumerator SetActiveAfter (float _delay) {
         yield return new WaitForSeconds(_delay);
         GameObject.SetActive(SetTo);
     } 

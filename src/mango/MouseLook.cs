@@ -118,11 +118,11 @@ public class MouseLook : MonoBehaviour
                 if (inspected)
                 {
                     var env = State.Env;
-                    var data = env.OnInteraction;
+                    var handler = env.OnInteraction;
                     // Cleared before the call. A null return leaves no handler, and a non-null
                     // return installs the next one.
                     env.OnInteraction = null;
-                    var next = data();
+                    var next = handler();
                     if (next != null)
                         env.OnInteraction = next;
                 }
