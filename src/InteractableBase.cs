@@ -123,11 +123,9 @@ public class InteractableBase : MonoBehaviour, IInteractionMessages
 
     public void Focused()
     {
-        InteractionDelegate OnInteactionDelegate = OnInteraction;
-
         // Pushed before the first message, so a "##" dialog's layer lies above it; popped again
         // when no message was shown, matching the pop in OnInteraction.
-        State.PushState(new GameEnv(null, false, false, null, OnInteactionDelegate, null, null), ref oldState);
+        State.PushState(new GameEnv(null, false, false, null, OnInteraction, null, null), ref oldState);
         if (!ShowMessage())
         {
             State.PopState(ref oldState);

@@ -41,7 +41,7 @@ public class InteractableMessage1 : MonoBehaviour
         // other than the busy one.
         if (messaging.busy != null){
             Disable();
-        };
+        }
         Interactable interactable;
         if (hitting && hit.collider.gameObject.TryGetComponent<Interactable>(out interactable))
         {

@@ -107,17 +107,17 @@ public class Telepotrter : ITriggerable
 		if (scd != null && !bIsFluctuating) {
 			bIsFluctuating = true;
 			
-			float startFOV = Camera.main.GetComponent<Camera>().fieldOfView;	
+			float startFOV = Camera.main.fieldOfView;	
 			float currentTime = 0; 
 			// Runs until the last curve key's time. Curve values scale the starting FOV, e.g. 1.2
 			// at 60 gives 72. The FOV is restored afterwards.
 			while(currentTime < scd.Curve.keys[scd.Curve.length - 1].time) {
-				Camera.main.GetComponent<Camera>().fieldOfView = scd.Curve.Evaluate(currentTime) * startFOV;	
+				Camera.main.fieldOfView = scd.Curve.Evaluate(currentTime) * startFOV;	
 				currentTime += Time.deltaTime;
 
 				yield return null;
 			}
-			Camera.main.GetComponent<Camera>().fieldOfView = startFOV;		
+			Camera.main.fieldOfView = startFOV;		
 			bIsFluctuating = false;
 		}
 	}

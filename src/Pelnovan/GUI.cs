@@ -105,7 +105,7 @@ namespace Pelnovan
 				throw new IndexOutOfRangeException("Pelnovan: ShowChoice: Result is " + result + " but should be between [0, " + ChoiceOutputs.Count + ")");
 			}
 
-			yield return ChoiceOutputs[task.Result - 1];
+			yield return ChoiceOutputs[result];
 			// After runs once the chosen branch has finished.
 			yield return After;
 		}

@@ -36,18 +36,14 @@ namespace Pelnovan {
 
         protected override void Definition() {
             In = ControlInput("In", flow => {
-                InteractionDelegate interaction = NoopInteraction;
                 // The inspector values are read when the entry fires, so later edits only affect
                 // later entries.
-                bool? _canMove = canMove;
-                bool? _canRotate = canRotate;
-                bool? _canLook = canLook;
                 State.PushState(new GameEnv(
                     isPaused,
-                    _canMove,
-                    _canRotate,
-                    _canLook,
-                    interaction
+                    canMove,
+                    canRotate,
+                    canLook,
+                    NoopInteraction
                 ), ref flow.stack.gameObject.GetComponent<PelnovanInteractable>().oldState);
               return Out;
             });

@@ -251,17 +251,14 @@ namespace Pelnovan
             {
                 var flow = Flow.New(reference);
         
-                InteractionDelegate del;
-                bool? focused = null;
-                del = NoopInteraction;
                 // Pushes an environment with canMove and canRotate false and a no-op interaction;
                 // the matching pop runs when a flow returns to enter.
                 State.PushState(new GameEnv(
-                    focused,
+                    paused: null,
                     canMove: false,
                     canRotate: false,
                     canLook: null,
-                    onInteraction: del,
+                    onInteraction: NoopInteraction,
                     cursorVisible: null,
                     gameMode: null
                     ),
@@ -269,7 +266,7 @@ namespace Pelnovan
                 );
 
                 flow.StartCoroutine(o);
-            };
+            }
         }
 
 

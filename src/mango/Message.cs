@@ -101,7 +101,7 @@ namespace mango
             foreach (string currentWord in message.Split(' '))
             {
                 toHide.GetComponent<Text>().text += currentWord + " ";
-                TimeStart = TimeStart + (Single)1.0 / WordsPerSecond;
+                TimeStart = TimeStart + 1f / WordsPerSecond;
                 if (Time.time < TimeStart)
                 {
                     yield return new WaitUntil(() => Time.time >= TimeStart);
@@ -208,7 +208,7 @@ namespace mango
             foreach (string currentWord in message.Split(' '))
             {
                 toHide.GetComponent<Text>().text += currentWord + " ";
-                TimeStart = TimeStart + (Single)1.0 / WordsPerSecond;
+                TimeStart = TimeStart + 1f / WordsPerSecond;
                 if (Time.time < TimeStart)
                 {
                     yield return new WaitUntil(() => Time.time >= TimeStart);
