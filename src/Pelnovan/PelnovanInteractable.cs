@@ -152,8 +152,8 @@ namespace Pelnovan {
       public void Register(bool Initial, string guid,
                        Action<PelnovanInteractable> OnFocused, Action<PelnovanInteractable> OnInteract,
                        Action<PelnovanInteractable> OnLookAt, Action<PelnovanInteractable> OnLookAway,
-                       Action<PelnovanInteractable, Collider> OnCollisionEnter,
-                       Action<PelnovanInteractable, Collider> OnCollisionExit,
+                       Action<PelnovanInteractable, Collider> OnProximityEnter,
+                       Action<PelnovanInteractable, Collider> OnProximityExit,
                        float Radious) {
 
         Events.Add(guid, new Tuple<Action<PelnovanInteractable>, Action<PelnovanInteractable>,
@@ -164,8 +164,8 @@ namespace Pelnovan {
                                        OnInteract,
                                        OnLookAt,
                                        OnLookAway,
-                                       OnCollisionEnter,
-                                       OnCollisionExit,
+                                       OnProximityEnter,
+                                       OnProximityExit,
                                        Radious
                                      )
                                   );
